@@ -33,6 +33,6 @@ public class EventTimer : MonoBehaviour
 
     public void selfDestroy(float time)
     {
-        
+        Destroy(gameObject, time);
     }
 }

@@ -574,6 +574,7 @@ public class PlayerController : NetworkBehaviour
 
         victim.damage(amount);
         victim.RpcShot(netId);
+        victim.RpcPingShotPlayer();
     }
 
     private static int maxHitDamage()
@@ -1002,10 +1003,11 @@ public class PlayerController : NetworkBehaviour
     {
         try
         {
-            int count = lootList[_cc.inventory.selectedItemIndex].count;
-            lootList[_cc.inventory.selectedItemIndex].count = 0;
+            lootsListItem selected = _cc.inventory.lootList[_cc.inventory.selectedItemIndex];
+            int count = selected.count;
+            selected.count = 0;
             _cc.inventory.updateInventory(lootList);
-            CmdSpawnItem(lootList[_cc.inventory.selectedItemIndex].item.name, count, transform.position);
+            CmdSpawnItem(selected.item.name, count, transform.position);
         }
         catch (Exception e)
         {

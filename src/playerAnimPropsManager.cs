@@ -16,8 +16,7 @@ public class playerAnimPropsManager : MonoBehaviour
         }
         print("TAKING MAG TO HAND");
         if(player.isLocalPlayer){
-            // curSlotNumber is 1-based, hence the -1.
-            player.weapons[player.curSlotNumber-1].mag.SetActive(false);
+            (player.curSlotNumber == 1 ? player.slot1 : player.slot2).mag.SetActive(false);
         }
         fakeMagInHand.SetActive(true);
         AudioSource.PlayClipAtPoint(magOut, transform.position);
@@ -39,7 +38,7 @@ public class playerAnimPropsManager : MonoBehaviour
         }
         fakeMagInHand.SetActive(false);
         if(player.isLocalPlayer){
-            player.weapons[player.curSlotNumber-1].mag.SetActive(true);
+            (player.curSlotNumber == 1 ? player.slot1 : player.slot2).mag.SetActive(true);
         }
         AudioSource.PlayClipAtPoint(magIn, transform.position);
     }
