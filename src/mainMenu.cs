@@ -6,7 +6,7 @@ using System;
 
 public class mainMenu : MonoBehaviour
 {
-    string urlBase = "http://game-backend.example/Project520Web/";
+    public string urlBase = "http://game-backend.example/Project520Web/";
 
     [Header("Register Page")]
     public GameObject registerPanel;

@@ -26,7 +26,7 @@ public class matchManager : NetworkBehaviour
     public zone Zone;
     public float zoneTimer = 120;
     public float zoneTime;
-    string urlBase = "http://matchmaking.example/web/";
+    public string urlBase = "http://matchmaking.example/web/";
     // Start is called before the first frame update
     void Start()
     {
