@@ -98,9 +98,10 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>()
         {
             List<T> found = new List<T>();
+            // Inactive objects are skipped below the one searched, so a prefab is searched as its own root.
             void walk(Transform t)
             {
-                if (!t.gameObject.activeInHierarchy)
+                if (!t.gameObject.activeSelf)
                     return;
                 found.AddRange(t.gameObject.components.OfType<T>());
                 foreach (Transform c in t.children)
@@ -112,7 +113,7 @@ namespace UnityEngine
         public T GetComponentInParent<T>()
         {
             for (Transform t = transform; t != null; t = t.parent)
-                if (t.gameObject.activeInHierarchy && t.GetComponent<T>() is T c && c != null)
+                if (t.gameObject.activeSelf && t.GetComponent<T>() is T c && c != null)
                     return c;
             return default;
         }
