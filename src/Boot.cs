@@ -292,7 +292,7 @@ public static class Boot
             w.muzzleFlash = Make("muzzleFlash", w.transform);
             w.mag = Make("mag", w.transform);
             w.firingPosition = Make("firingPosition", w.transform).transform;
-            w.firingPosition.localPosition = new Vector3(0, 0, 0.6f);
+            w.firingPosition.localPosition = new Vector3(0, 0, 1);
             w.decal = decal;
             w.blood = blood;
             w.weaponInBack = Make(guns[i].Name + "InBack", p.aimSpine).transform;
