@@ -97,10 +97,10 @@ public class PlayTests
         Assert.True(p.controller.enabled);
     }
 
-    static PlayerController Armed(out weapon gun)
+    static PlayerController Armed(out weapon gun, int index = 0)
     {
         PlayerController p = Host();
-        p.pickupWeapon(Gun(p, 0));
+        p.pickupWeapon(Gun(p, index));
         gun = p.slot1;
         gun.roundsInMag = 30;
         Seconds(0.6f);
@@ -162,7 +162,7 @@ public class PlayTests
     [Fact]
     public void Reload()
     {
-        PlayerController p = Armed(out weapon gun);
+        PlayerController p = Armed(out weapon gun, 1);
         PickupItem ammo = gun.gunData.ammoType;
         gun.roundsInMag = 0;
         p.pickupLoot(ammo, 50);
@@ -172,8 +172,8 @@ public class PlayTests
         Assert.True(p.propsMgr.fakeMagInHand.activeSelf);
         Assert.True(Until(() => Object.FindObjectsOfType<Rigidbody>().Any(), 1));
         Assert.True(Until(() => !p.reloading, 2));
-        Assert.Equal(30, gun.roundsInMag);
-        Assert.Equal(20, Count(p, ammo));
+        Assert.Equal(40, gun.roundsInMag);
+        Assert.Equal(10, Count(p, ammo));
         Assert.True(Until(() => gun.mag.activeSelf, 1));
         Assert.False(p.propsMgr.fakeMagInHand.activeSelf);
     }
