@@ -18,7 +18,7 @@ namespace Cinemachine
 
     public class CinemachineBrain : MonoBehaviour
     {
-        public float distance = 3;
+        const float distance = 3;
 
         void LateUpdate()
         {

@@ -180,7 +180,6 @@ namespace UnityEngine
     public struct ParticleCollisionEvent
     {
         public Component colliderComponent;
-        public Vector3 intersection;
     }
 
     public class ParticleSystem : Component
@@ -191,9 +190,9 @@ namespace UnityEngine
         public void Stop() => isPlaying = false;
 
         /// <summary>The host reports a particle of this system hitting other: recorded and sent as OnParticleCollision.</summary>
-        public void Collide(GameObject other, Vector3 point)
+        public void Collide(GameObject other)
         {
-            collisions.Add((other, new ParticleCollisionEvent { colliderComponent = (Component)other.GetComponent<Collider>() ?? other.transform, intersection = point }));
+            collisions.Add((other, new ParticleCollisionEvent { colliderComponent = (Component)other.GetComponent<Collider>() ?? other.transform }));
             Engine.Send(gameObject, "OnParticleCollision", other);
         }
 

@@ -63,7 +63,6 @@ namespace UnityEngine
                 AddComponent(t);
         }
 
-        public GameObject gameObject => this;
         public bool activeSelf => active;
         public bool activeInHierarchy => active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         public void SetActive(bool value) => active = value;
@@ -519,7 +518,6 @@ namespace UnityEngine
     {
         static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
         public string text = "";
-        public string error;
 
         public WWW(string url, WWWForm form)
         {
@@ -530,7 +528,6 @@ namespace UnityEngine
             }
             catch (Exception e)
             {
-                error = e.Message;
                 Debug.LogError(url + ": " + e.Message);
             }
         }

@@ -91,7 +91,7 @@ public class HudTests
     {
         Host();
         ParticleSystem flames = Find<ParticleSystem>("flames");
-        Find<ParticleSystem>("extinguisher").Collide(GameObject.Find("fire"), new Vector3(10, 0.5f, 10));
+        Find<ParticleSystem>("extinguisher").Collide(GameObject.Find("fire"));
         Assert.False(flames.isPlaying);
     }
 

@@ -11,6 +11,15 @@ public class LootTests
 
     static PickupItem Medkit => Resources.LoadAll<PickupItem>("Loots").Single(i => i.usable);
 
+    static PlayerController Stocked(out PickupItem ammo)
+    {
+        PlayerController p = Host();
+        ammo = Gun(p, 0).ammoType;
+        p.pickupLoot(ammo, 30);
+        p.pickupLoot(Medkit, 1);
+        return p;
+    }
+
     [Fact]
     public void PickUpLoot()
     {
@@ -74,10 +83,7 @@ public class LootTests
     [Fact]
     public void Inventory()
     {
-        PlayerController p = Host();
-        PickupItem ammo = Gun(p, 0).ammoType;
-        p.pickupLoot(ammo, 30);
-        p.pickupLoot(Medkit, 1);
+        PlayerController p = Stocked(out PickupItem ammo);
         Click("inventoryBtn");
         Frames();
         Assert.True(Active("Inventory"));
@@ -110,10 +116,7 @@ public class LootTests
     [Fact]
     public void DropTakesTheItemShownAfterAnotherRunsOut()
     {
-        PlayerController p = Host();
-        PickupItem ammo = Gun(p, 0).ammoType;
-        p.pickupLoot(ammo, 30);
-        p.pickupLoot(Medkit, 1);
+        PlayerController p = Stocked(out PickupItem ammo);
         p.lootList[0].count = 0;
         Click("inventoryBtn");
         p.inventory.updateInventory(p.lootList);

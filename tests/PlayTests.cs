@@ -134,6 +134,7 @@ public class PlayTests
         Assert.True(gun.roundsInMag < 30);
         Assert.True(gun.muzzleFlash.activeSelf);
         Assert.True(p.m_crosshair.curSpace > spread);
+        Assert.True(Find<CinemachineFreeLook>("playerNormalCamera").m_YAxis.Value < 0);
         Assert.Contains(AudioSource.played, c => c == gun.gunData.fireSFX);
     }
 
