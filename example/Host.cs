@@ -2,20 +2,22 @@ using System;
 using System.Collections.Concurrent;
 using System.Linq;
 using System.Threading;
+using Mirror;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
-/// The host: builds the start (the menu, or with -server the game level as the match server),
-/// runs the engine loop in real time until Application.Quit, and reads standard input as the
-/// screen's input.
+/// The host: builds the start (the menu; with -server the game level as the match server; with
+/// -host that server with a player of its own joined through the client carrier), runs the
+/// engine loop in real time until Application.Quit, and reads standard input as the screen's input.
 /// </summary>
 public static class Host
 {
     public static void Main(string[] args)
     {
-        Boot.Start(args.Contains("-server"));
+        bool join = args.Contains("-host");
+        Boot.Start(join || args.Contains("-server"));
         ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
         new Thread(() =>
         {
@@ -24,6 +26,11 @@ public static class Host
         }) { IsBackground = true }.Start();
         Engine.Run(() =>
         {
+            if (join && NetworkServer.active)
+            {
+                join = false;
+                Boot.Carrier().portNumber = UnityEngine.Object.FindObjectOfType<IgnoranceThreaded>().CommunicationPort;
+            }
             while (lines.TryDequeue(out string line))
                 Handle(line.Trim().Split(' ', 3));
         });
