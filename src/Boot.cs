@@ -150,7 +150,6 @@ public static class Boot
             lootSpawner spawner = Make("lootSpawner" + i, null).AddComponent<lootSpawner>();
             spawner.transform.localPosition = new Vector3(-15 + 15 * i, 0, 5);
             spawner.radius = 3;
-            spawner.maxLoots = 3;
         }
         GameObject fire = Make("fire", null, typeof(BoxCollider), typeof(ExtinguishableFire));
         fire.transform.localPosition = new Vector3(10, 0.5f, 10);
@@ -236,13 +235,11 @@ public static class Boot
         p.controller = root.GetComponent<CharacterController>();
         p.crouchCamOffset = new Vector3(0, -0.5f, 0);
         p.weaponMask = 1 << 0 | 1 << HitboxLayer;
-        p.legsMask = new AvatarMask();
         // The follow targets sit over the right shoulder, so the screen centre ray passes beside the player.
         p.normalCamFollow = Make("normalCamFollow", root.transform).transform;
         p.normalCamFollow.localPosition = new Vector3(0.6f, 1.6f, 0);
         p.aimCamFollow = Make("aimCamFollow", root.transform).transform;
         p.aimCamFollow.localPosition = new Vector3(0.6f, 1.6f, 1);
-        p.blobShadow = Make("blobShadow", root.transform);
 
         GameObject model = Make("model", root.transform, typeof(Animator), typeof(AudioSource));
         p.anim = model.GetComponent<Animator>();
@@ -251,7 +248,6 @@ public static class Boot
         p.rifle = new AnimatorOverrideController(controller) { name = "rifle" };
         characterAudioManager steps = model.AddComponent<characterAudioManager>();
         steps.footSteps = new[] { Clip("step1"), Clip("step2") };
-        p.footsteps = steps.footSteps;
         p.hips = Make("hips", model.transform).transform;
         p.hips.localPosition = new Vector3(0, 1, 0);
         p.rootMotionCamFollow = Make("rootMotionCamFollow", p.hips).transform;
@@ -377,7 +373,6 @@ public static class Boot
         Inventory inv = Make("Inventory", canvas, typeof(RectTransform)).AddComponent<Inventory>();
         MakeButton("inventoryBtn", canvas, "BAG", inv.toggle);
         cc.inventory = inv;
-        inv.inventory = inv.gameObject;
         inv.maxStorage = 100;
         inv.itemsParent = (RectTransform)Make("inventoryItems", inv.transform, typeof(RectTransform)).transform;
         for (int i = 0; i < 10; i++)
