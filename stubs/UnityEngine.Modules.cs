@@ -158,7 +158,7 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60;
+        const float fieldOfView = 60;
         public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.tag == "MainCamera");
 
         public Ray ScreenPointToRay(Vector3 pos)
@@ -236,12 +236,7 @@ namespace UnityEngine
 
     public class AnimatorOverrideController : RuntimeAnimatorController
     {
-        public RuntimeAnimatorController runtimeAnimatorController;
-        public AnimatorOverrideController(RuntimeAnimatorController controller)
-        {
-            runtimeAnimatorController = controller;
-            states = controller.states;
-        }
+        public AnimatorOverrideController(RuntimeAnimatorController controller) => states = controller.states;
     }
 
     public class Animator : Behaviour
