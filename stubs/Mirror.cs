@@ -1,6 +1,7 @@
 // Stand-in for Mirror networking and its Ignorance transport, which can't be had here. Commands and
 // ClientRpcs are plain calls on the same object, as for the host in Mirror's host mode. The server
-// listens on TCP and keeps one connection for each open client socket; no state crosses processes.
+// listens on TCP and keeps one connection, with a player of its own, for each open client socket; no
+// state crosses processes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,6 +20,7 @@ namespace Mirror
     {
         public int connectionId;
         internal TcpClient socket;
+        internal GameObject player;
     }
 
     public static class NetworkServer
@@ -27,25 +29,28 @@ namespace Mirror
         public static Dictionary<int, NetworkConnectionToClient> connections = new Dictionary<int, NetworkConnectionToClient>();
         static TcpListener listener;
         static int nextId;
+        static GameObject playerPrefab;
 
-        internal static void Listen(string address, int port)
+        internal static void Listen(string address, int port, GameObject prefab)
         {
+            playerPrefab = prefab;
             listener = new TcpListener(IPAddress.Parse(address), port);
             listener.Start();
             active = true;
             Debug.Log("Server listening on " + address + ":" + port);
         }
 
-        internal static void Add(TcpClient socket) => connections[++nextId] = new NetworkConnectionToClient { connectionId = nextId, socket = socket };
+        internal static NetworkConnectionToClient Add(TcpClient socket) => connections[++nextId] = new NetworkConnectionToClient { connectionId = nextId, socket = socket };
 
-        /// <summary>Each frame: takes new client sockets and drops the closed ones.</summary>
+        /// <summary>Each frame: takes new client sockets, each with a player of its own, and drops the closed ones with theirs.</summary>
         internal static void Poll()
         {
             while (listener != null && listener.Pending())
-                Add(listener.AcceptTcpClient());
+                Add(listener.AcceptTcpClient()).player = Object.Instantiate(playerPrefab);
             foreach (var c in connections.Values.Where(c => c.socket != null && c.socket.Client.Poll(0, SelectMode.SelectRead) && c.socket.Available == 0).ToList())
             {
                 c.socket.Close();
+                Object.Destroy(c.player);
                 connections.Remove(c.connectionId);
             }
         }
@@ -112,7 +117,7 @@ namespace Mirror
         public void StartServer()
         {
             IgnoranceThreaded transport = GetComponent<IgnoranceThreaded>();
-            NetworkServer.Listen(transport.ServerBindAddress, transport.CommunicationPort);
+            NetworkServer.Listen(transport.ServerBindAddress, transport.CommunicationPort, playerPrefab);
         }
 
         /// <summary>Joins this process's server, else connects to networkAddress; then spawns the local player.</summary>

@@ -57,6 +57,7 @@ public class MatchTests
         Assert.Equal(0, backend.Listed());
         Assert.True(match.Zone.started);
         Assert.Equal(new Vector3(-30, 0, -30), p.transform.position);
+        Assert.Equal(new Vector3(30, 0, -30), Object.FindObjectsOfType<PlayerController>().Single(o => o != p).transform.position);
         Assert.False(Active("countdownUI"));
         pickupObject[] items = Object.FindObjectsOfType<pickupObject>();
         weaponPickup[] guns = Object.FindObjectsOfType<weaponPickup>();
