@@ -215,6 +215,8 @@ namespace UnityEngine
             for (List<MonoBehaviour> todo; (todo = Behaviours().Where(b => !b.started).ToList()).Count > 0;)
                 foreach (MonoBehaviour b in todo)
                 {
+                    if (!b.enabled)
+                        continue;
                     b.started = true;
                     if (Call(b, "Start") is IEnumerator e)
                         StartCoroutine(b, e);

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Net.Sockets;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -24,6 +25,7 @@ public class LootTests
     public void PickUpLoot()
     {
         PlayerController p = Host();
+        using TcpClient other = new TcpClient("127.0.0.1", 7777);
         GunData rifle = Gun(p, 0);
         GameObject ammoLoot = Drop(rifle.ammoType.lootPrefab, p);
         GameObject gunLoot = Drop(rifle.lootPrefab, p);
