@@ -77,6 +77,7 @@ public class Inventory : MonoBehaviour
         {
             items[i].gameObject.SetActive(false);
         }
+        updateSelectedInventoryItem();
     }
 
     public void setSelectedItemIndex(int id)

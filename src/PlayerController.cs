@@ -215,6 +215,9 @@ public class PlayerController : NetworkBehaviour
         if (FindObjectOfType<zone>() != null)
         {
             distToZone = Vector3.Distance(new Vector3(transform.position.x, 0, transform.position.z), new Vector3(FindObjectOfType<zone>().transform.position.x, 0, FindObjectOfType<zone>().transform.position.z));
+            // The server takes the gas damage, so the synced health keeps it.
+            if (isServer && FindObjectOfType<zone>().started && distToZone > FindObjectOfType<zone>().transform.localScale.x / 2f)
+                health = health - Time.deltaTime;
         }
         if (!isLocalPlayer)
             return;
@@ -227,7 +230,6 @@ public class PlayerController : NetworkBehaviour
             {
                 if (distToZone > gas.transform.localScale.x / 2f)
                 {
-                    health = health - Time.deltaTime;
                     _cc.zonePanel.SetActive(true);
                 }
                 else
@@ -239,7 +241,7 @@ public class PlayerController : NetworkBehaviour
 
         if (health <= 0)
         {
-            if (DateTime.Now - lastShotTime < new TimeSpan(0,0,2))
+            if (DateTime.Now - lastShotTime < new TimeSpan(0,0,2) && getNetworkIdentity(lastShooterID) != null)
             {
                 _cc.showMsg("You got killed by " + getNetworkIdentity(lastShooterID).GetComponent<PlayerController>().p_name);
                 CmdSendKill(lastShooterID,p_name);
@@ -596,7 +598,9 @@ public class PlayerController : NetworkBehaviour
     [Command]
     public void CmdSendKill(uint netId,string victimName)
     {
-        getNetworkIdentity(netId).GetComponent<PlayerController>().RpcAddKill(victimName);
+        PlayerController killer = getNetworkIdentity(netId).GetComponent<PlayerController>();
+        killer.kills = killer.kills + 1;
+        killer.RpcAddKill(victimName);
     }
 
     [ClientRpc]
@@ -605,7 +609,6 @@ public class PlayerController : NetworkBehaviour
         if (isLocalPlayer)
         {
             _cc.showMsg("You killed "+victimName);
-            kills=kills+1;
         }
     }
 
@@ -1020,6 +1023,8 @@ public class PlayerController : NetworkBehaviour
     public void CmdSpawnItem(string itenName, int count, Vector3 position)
     {
         GameObject obj = findPickupPrefab(itenName);
+        if (obj == null || count <= 0)
+            return;
 
         GameObject go = Instantiate(obj, position, obj.transform.rotation);
         go.GetComponent<pickupObject>().count = count;
@@ -1030,6 +1035,9 @@ public class PlayerController : NetworkBehaviour
     [Command]
     public void CmdRequestDestroy(GameObject go)
     {
+        // Only loot may be taken out of the world this way.
+        if (!go || (!go.GetComponent<pickupObject>() && !go.GetComponent<weaponPickup>()))
+            return;
         NetworkServer.Destroy(go);
     }
 

@@ -25,10 +25,11 @@ public class crosshair : MonoBehaviour
         setImgVisible(center, active);
         // Walking widens the crosshair by up to minSpace, easing 20% per frame toward it, and back
         // to 0 when stopping.
+        float lastRunningSpace = runningSpace;
         runningSpace = Mathf.Lerp(runningSpace, walking ? minSpace : 0, 0.2f);
         // Firing aims at twice maxSpace (100 by default), otherwise minSpace; the walking spread
-        // is added after the lerp.
-        curSpace = Mathf.Lerp(curSpace, firing ? maxSpace*2 : minSpace ,0.5f) + runningSpace;
+        // is taken out before the lerp and added after it, so it is not fed back.
+        curSpace = Mathf.Lerp(curSpace - lastRunningSpace, firing ? maxSpace*2 : minSpace ,0.5f) + runningSpace;
         setSpaces();
     }
     private void setSpaces(){

@@ -51,9 +51,10 @@ public class mainMenu : MonoBehaviour
                 yield return req;
                 Debug.Log(req.text);
 
-                mainMenuData data = JsonUtility.FromJson<mainMenuData>(req.text);
+                mainMenuData data = null;
+                try{ data = JsonUtility.FromJson<mainMenuData>(req.text); } catch(Exception e){ Debug.Log("Error: " + e.Message);}
 
-                if(data.connected_port > 0)
+                if(data != null && data.connected_port > 0)
                 {
                     clientDataCarrier.portNumber = data.connected_port;
                     Application.LoadLevel(1);

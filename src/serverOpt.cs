@@ -74,7 +74,7 @@ public class serverOpt : MonoBehaviour
 
     
 
-        // The idle timer t is never reset, so idle time adds up across empty spells.
+        // The idle timer t starts again whenever a player is connected.
         if(_isServer && NetworkServer.connections.Count <= 0 )
         {
             t += Time.deltaTime;
@@ -93,6 +93,8 @@ public class serverOpt : MonoBehaviour
                 Application.Quit();
             }
         }
+        else
+            t = 0;
      
 
     }

@@ -20,6 +20,7 @@ public class weapon : MonoBehaviour
 
     public bool readyToFire = false;
     float fireBreakTimer = 0;
+    IEnumerator muzzleFlashRoutine;
 
     [Header("Shooter Properties")]
     public LayerMask mask;
@@ -57,8 +58,10 @@ public class weapon : MonoBehaviour
         fireBreakTimer = 0;
 
         // Restarting the flash coroutine keeps the flash on for a full 0.1 s after each shot.
-        StopCoroutine(FireMuzzleFlash());
-        StartCoroutine(FireMuzzleFlash());
+        if (muzzleFlashRoutine != null)
+            StopCoroutine(muzzleFlashRoutine);
+        muzzleFlashRoutine = FireMuzzleFlash();
+        StartCoroutine(muzzleFlashRoutine);
 
         CinemachineFreeLook[] cams = FindObjectsOfType<CinemachineFreeLook>();
 

@@ -178,6 +178,7 @@ public class LootTests
         other.CmdPingShotPlayer(p.netId, 80, other.netId);
         Frames();
         Assert.Equal("You got killed by bob", cc.messageTxt.text);
+        Assert.Equal(1, other.kills);
         Assert.False(Active("ControlCanvas"));
         Assert.True(p.anim.GetCurrentAnimatorStateInfo(0).IsName("die"));
         UnityEngine.Rendering.PostProcessing.ColorGrading grading = null;
@@ -188,7 +189,7 @@ public class LootTests
     }
 
     [Fact]
-    public void HealthBarColoursAndNoKillerWithoutARecentShot()
+    public void HealthBarColoursAndNoKillerWithoutARecentShotOrAShooter()
     {
         PlayerController p = Host();
         ControlCanvas cc = Object.FindObjectOfType<ControlCanvas>();
@@ -199,6 +200,19 @@ public class LootTests
             Assert.Equal(colour, cc.healthBar.color);
         }
         // Dying with no shot in the last two seconds names no killer.
+        p.health = 0;
+        Frames();
+        Assert.Equal("", cc.messageTxt.text);
+        Assert.False(Active("ControlCanvas"));
+
+        // Nor does dying just after the shooter has left.
+        p = Host();
+        cc = Object.FindObjectOfType<ControlCanvas>();
+        PlayerController other = Other(new Vector3(5, 0, 5));
+        other.curSlotNumber = 1;
+        other.CmdPingShotPlayer(p.netId, 30, other.netId);
+        Object.Destroy(other.gameObject);
+        Frames();
         p.health = 0;
         Frames();
         Assert.Equal("", cc.messageTxt.text);

@@ -86,6 +86,7 @@ public class MatchTests
     public void GasZone()
     {
         PlayerController p = Host();
+        PlayerController other = Other(new Vector3(-200, 0, 0));
         matchManager match = Object.FindObjectOfType<matchManager>();
         zone gas = match.Zone;
         match.matchProgress = 1;
@@ -95,6 +96,8 @@ public class MatchTests
         p.transform.position = new Vector3(200, 0, 0);
         Seconds(1);
         Assert.InRange(p.health, 98.9f, 99.1f);
+        // The server takes the gas damage off a joined player too.
+        Assert.InRange(other.health, 98.9f, 99.1f);
         Assert.True(Active("zonePanel"));
 
         Assert.True(Until(() => gas.shrinking, 1));

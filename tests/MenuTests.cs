@@ -104,6 +104,11 @@ public class MenuTests
         PlayerPrefs.SetString("username", name);
         Menu(backend);
         Click("startMatchBtn");
+        // A failed poll leaves the menu polling.
+        mainMenu menu = Object.FindObjectOfType<mainMenu>();
+        menu.urlBase = "http://127.0.0.1:1/";
+        Seconds(1.5f);
+        menu.urlBase = backend.url;
         Assert.True(Until(() => Object.FindObjectOfType<PlayerController>() != null, 3));
         Frames(2);
         PlayerController player = Object.FindObjectOfType<PlayerController>();
