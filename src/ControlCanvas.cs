@@ -15,7 +15,7 @@ public class ControlCanvas : MonoBehaviour
     public GameObject[] gunControls;
 
     public Image bloodPanel;
-    private float b_a = 0f;
+    private float bloodAlpha = 0f;
 
     public Text killsTxt;
     public Text messageTxt;
@@ -56,9 +56,9 @@ public class ControlCanvas : MonoBehaviour
 
         aliveTxt.text = FindObjectsOfType<PlayerController>().Length.ToString();
 
-        if(b_a > 0)
-            b_a -= Time.deltaTime;
-        bloodPanel.color = new Color(bloodPanel.color.r, bloodPanel.color.g, bloodPanel.color.b, b_a);
+        if(bloodAlpha > 0)
+            bloodAlpha -= Time.deltaTime;
+        bloodPanel.color = new Color(bloodPanel.color.r, bloodPanel.color.g, bloodPanel.color.b, bloodAlpha);
     }
 
     public void showMsg(string msg)
@@ -69,7 +69,7 @@ public class ControlCanvas : MonoBehaviour
 
     public void damaged()
     {
-        b_a = 1;
+        bloodAlpha = 1;
     }
 
     public void updateHealth(float health)

@@ -113,9 +113,9 @@ public class mainMenu : MonoBehaviour
             form.AddField("username",registerInput.text);
             WWW req = new WWW(urlBase + "register.php", form);
             yield return req;
-            int loginRes = 0;
-            try{ loginRes = int.Parse(req.text); } catch(Exception e){ Debug.Log("Error: " + e.Message);}
-            if(loginRes == 7 || loginRes == 9)
+            int registerRes = 0;
+            try{ registerRes = int.Parse(req.text); } catch(Exception e){ Debug.Log("Error: " + e.Message);}
+            if(registerRes == 7 || registerRes == 9)
             {
                 registerPanel.SetActive(false);
                 PlayerPrefs.SetString("username",registerInput.text);
