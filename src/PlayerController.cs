@@ -92,7 +92,7 @@ public class PlayerController : NetworkBehaviour
 
     public bool reloading = false;
     bool climbingWall = false;
-    bool check1 = false;
+    bool wallClimbFinished = false;
     ControlCanvas _cc;
     bool pickingLoot = false;
     Vector3 normalTargetDef;
@@ -416,12 +416,12 @@ public class PlayerController : NetworkBehaviour
             aimToggle(false);
             if (anim.GetCurrentAnimatorStateInfo(0).normalizedTime <= wallClimbAnimationTime)
             {
-                check1 = false;
+                wallClimbFinished = false;
                 lastHipsPos = hips.position;
             }
             else
             {
-                if (!check1)
+                if (!wallClimbFinished)
                 {
                     cineCam.LookAt = normalCamFollow;
                     cineCam.Follow = normalCamFollow;
@@ -429,7 +429,7 @@ public class PlayerController : NetworkBehaviour
                     anim.CrossFadeInFixedTime("Idle", 0.01f);
                     transform.position = lastHipsPos - new Vector3(0, 0.25f, 0) + new Vector3(0, heightDiffer);
                     controller.enabled = true;
-                    check1 = true;
+                    wallClimbFinished = true;
                 }
             }
 
@@ -474,7 +474,7 @@ public class PlayerController : NetworkBehaviour
 
         bool cast = false;
 
-        hitbox.hitBoxType _hiboxtype = hitbox.hitBoxType.Arm;
+        hitbox.hitBoxType hitboxType = hitbox.hitBoxType.Arm;
         bool anEnemyWasHit = false;
         if (Physics.Raycast(FindObjectOfType<Camera>().ScreenPointToRay(new Vector2(Screen.width / 2, Screen.height / 2)), out raycastHit, range, weaponMask))
         {
@@ -483,7 +483,7 @@ public class PlayerController : NetworkBehaviour
             if (raycastHit.collider.transform.GetComponent<hitbox>())
             {
                 anEnemyWasHit = true;
-                _hiboxtype = raycastHit.collider.transform.GetComponent<hitbox>().type;
+                hitboxType = raycastHit.collider.transform.GetComponent<hitbox>().type;
             }
             cast = true;
         }
@@ -511,7 +511,7 @@ public class PlayerController : NetworkBehaviour
                 {
                     if (anEnemyWasHit)
                     {
-                        CmdPingShotPlayer(raycastHit.collider.GetComponentInParent<NetworkIdentity>().netId, hitbox.getDamage(_hiboxtype),GetComponent<NetworkIdentity>().netId);
+                        CmdPingShotPlayer(raycastHit.collider.GetComponentInParent<NetworkIdentity>().netId, hitbox.getDamage(hitboxType),GetComponent<NetworkIdentity>().netId);
                     }
                     currWeapon.FireFx(raycastHit.collider != null, anEnemyWasHit, raycastHit.point, raycastHit.normal);
                     CmdFire(currWeapon.localId, raycastHit.collider != null, anEnemyWasHit, raycastHit.point, raycastHit.normal);
@@ -1020,9 +1020,9 @@ public class PlayerController : NetworkBehaviour
     }
 
     [Command]
-    public void CmdSpawnItem(string itenName, int count, Vector3 position)
+    public void CmdSpawnItem(string itemName, int count, Vector3 position)
     {
-        GameObject obj = findPickupPrefab(itenName);
+        GameObject obj = findPickupPrefab(itemName);
         if (obj == null || count <= 0)
             return;
 
