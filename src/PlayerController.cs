@@ -76,7 +76,7 @@ public class PlayerController : NetworkBehaviour
     public audio audioMgr;
     [Header("Special Positions")]
     public float wallClimbAnimationTime = 0.7f;
-    public Vector2 wallClimbPositionDiffer = new Vector3(1f, 2f);
+    public Vector2 wallClimbPositionDiffer = new Vector2(1f, 2f);
     public float heightDiffer = 0.2f;
 
     [Header("Front Sensor")]
@@ -382,7 +382,7 @@ public class PlayerController : NetworkBehaviour
 
                 movingVector = Vector3.zero;
                 anim.SetBool("moving", false);
-                anim.SetFloat("rotatingSpeed", Mathf.Lerp(anim.GetFloat("rotatingSpeed"), Mathf.Clamp((transform.eulerAngles.y - eulerAngle.y) / (1), -0.9f, 0.9f), 1));
+                anim.SetFloat("rotatingSpeed", Mathf.Lerp(anim.GetFloat("rotatingSpeed"), Mathf.Clamp(transform.eulerAngles.y - eulerAngle.y, -0.9f, 0.9f), 1));
             }
 
 
