@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 using static World;
 
-/// <summary>Jobs 17 and 18: the HUD and the effect parts.</summary>
+/// <summary>The HUD and the effect parts.</summary>
 public class HudTests
 {
     [Fact]

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using static World;
 
-/// <summary>Jobs 13 to 16: loot, inventory, weapon slots, damage and kills.</summary>
+/// <summary>Loot, inventory, weapon slots, damage and kills.</summary>
 public class LootTests
 {
     static GameObject Drop(GameObject prefab, PlayerController p) => Object.Instantiate(prefab, p.transform.position + new Vector3(0.5f, 0, 0), Quaternion.identity);

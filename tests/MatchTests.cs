@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static World;
 
-/// <summary>Jobs 5 to 7: the match server, the match's lifecycle and the gas zone.</summary>
+/// <summary>The match server, the match's lifecycle and the gas zone.</summary>
 public class MatchTests
 {
     [Fact]

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using static World;
 
-/// <summary>Jobs 1 to 4: the menu against the backend stand-in.</summary>
+/// <summary>The menu against the backend stand-in.</summary>
 public class MenuTests
 {
     [Fact]

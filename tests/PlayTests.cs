@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 using Xunit;
 using static World;
 
-/// <summary>Jobs 8 to 12: moving, looking, climbing, shooting and reloading, in one process as host.</summary>
+/// <summary>Moving, looking, climbing, shooting and reloading, in one process as host.</summary>
 public class PlayTests
 {
     static float Walked(PlayerController p, float seconds)
